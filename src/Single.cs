@@ -1,0 +1,9 @@
+using System;
+
+namespace walocal
+{
+    class Single
+    {
+        public string text { get; set; }
+    }
+}
