@@ -166,8 +166,8 @@ namespace walocal
             // New data record in same transmission
             buffer.Add(STX);
 
-            // Add field data
-            foreach (char c in data)
+            // Add field data, a field left out of the JSON is sent empty
+            foreach (char c in data ?? "")
             {
                 buffer.Add((byte)c);
             }

@@ -33,6 +33,9 @@ namespace walocal.Tests
                 new[] { Erase, Template("H4"), Field("61", "Ann"), Field("71", "IFK"), Field("31", "4.20"), Field("41", "xo"), Field("51", "(2)") } },
             new object[] { "/resultjt", "{\"name\":\"Bo\",\"club\":\"IK\",\"result\":\"7.12\",\"round\":\"3\",\"place\":\"(1)\"}",
                 new[] { Erase, Template("T4"), Field("61", "Bo"), Field("71", "IK"), Field("31", "7.12"), Field("81", "3"), Field("51", "(1)") } },
+            // A field left out of the JSON is sent empty
+            new object[] { "/resultjt", "{\"name\":\"Bo\",\"club\":\"IK\",\"result\":\"7.12\",\"place\":\"(1)\"}",
+                new[] { Erase, Template("T4"), Field("61", "Bo"), Field("71", "IK"), Field("31", "7.12"), Field("81", ""), Field("51", "(1)") } },
             new object[] { "/clearscreen", "", new[] { Erase } },
         };
 
