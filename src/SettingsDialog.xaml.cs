@@ -19,10 +19,16 @@ namespace walocal
 
         private void okButton_Click(object sender, RoutedEventArgs e)
         {
-            Properties.Settings.Default.displayType = int.Parse(displayType.Text);
+            if (!int.TryParse(displayType.Text, out int newDisplayType) || !int.TryParse(displayPort.Text, out int newDisplayPort) || !int.TryParse(httpPort.Text, out int newHttpPort))
+            {
+                MessageBox.Show("Display type, display port och http port måste vara heltal.", "Inställningar");
+                return;
+            }
+
+            Properties.Settings.Default.displayType = newDisplayType;
             Properties.Settings.Default.displayIP = displayIP.Text;
-            Properties.Settings.Default.displayPort = int.Parse(displayPort.Text);
-            Properties.Settings.Default.httpPort = int.Parse(httpPort.Text);
+            Properties.Settings.Default.displayPort = newDisplayPort;
+            Properties.Settings.Default.httpPort = newHttpPort;
             Properties.Settings.Default.Save();
 
             MainWindow w = (MainWindow)Application.Current.MainWindow;
