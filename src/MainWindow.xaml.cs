@@ -131,48 +131,56 @@ namespace walocal
                         request.InputStream.Close();
                         streamReader.Close();
 
-                        if (path == "/info")
+                        try
                         {
-                            info = JsonConvert.DeserializeObject<Info> (receivedData);
-                            display.WriteInfo(info);
-                            WriteToLog("Sending Info to display");
+                            if (path == "/info")
+                            {
+                                info = JsonConvert.DeserializeObject<Info> (receivedData);
+                                display.WriteInfo(info);
+                                WriteToLog("Sending Info to display");
+                            }
+                            else if (path == "/single")
+                            {
+                                single = JsonConvert.DeserializeObject<Single>(receivedData);
+                                display.WriteSingle(single);
+                                WriteToLog("Sending Single Text to display");
+                            }
+                            else if (path == "/list3")
+                            {
+                                list3 = JsonConvert.DeserializeObject<List3>(receivedData);
+                                display.WriteList3(list3);
+                                WriteToLog("Sending list (3) to display");
+                            }
+                            else if (path == "/list4")
+                            {
+                                list4 = JsonConvert.DeserializeObject<List4>(receivedData);
+                                display.WriteList4(list4);
+                                WriteToLog("Sending list (4) to display");
+                            }
+                            else if (path == "/resulthp")
+                            {
+                                resultHP = JsonConvert.DeserializeObject<ResultHP>(receivedData);
+                                display.WriteResultHP(resultHP);
+                                WriteToLog("Sending Result to display");
+                            }
+                            else if (path == "/resultjt")
+                            {
+                                resultJT = JsonConvert.DeserializeObject<ResultJT>(receivedData);
+                                display.WriteResultJT(resultJT);
+                                WriteToLog("Sending Result to display");
+                            }
+                            else if (path == "/clearscreen")
+                            {
+                                display.ClearScreen();
+                                WriteToLog($"Sending ClearScreen to display");
+                            }
+                            else
+                            {
+                                response.StatusCode = (int)HttpStatusCode.BadRequest;
+                                WriteToLog($"Bad request {path}");
+                            }
                         }
-                        else if (path == "/single")
-                        {
-                            single = JsonConvert.DeserializeObject<Single>(receivedData);
-                            display.WriteSingle(single);
-                            WriteToLog("Sending Single Text to display");
-                        }
-                        else if (path == "/list3")
-                        {
-                            list3 = JsonConvert.DeserializeObject<List3>(receivedData);
-                            display.WriteList3(list3);
-                            WriteToLog("Sending list (3) to display");
-                        }
-                        else if (path == "/list4")
-                        {
-                            list4 = JsonConvert.DeserializeObject<List4>(receivedData);
-                            display.WriteList4(list4);
-                            WriteToLog("Sending list (4) to display");
-                        }
-                        else if (path == "/resulthp")
-                        {
-                            resultHP = JsonConvert.DeserializeObject<ResultHP>(receivedData);
-                            display.WriteResultHP(resultHP);
-                            WriteToLog("Sending Result to display");
-                        }
-                        else if (path == "/resultjt")
-                        {
-                            resultJT = JsonConvert.DeserializeObject<ResultJT>(receivedData);
-                            display.WriteResultJT(resultJT);
-                            WriteToLog("Sending Result to display");
-                        }
-                        else if (path == "/clearscreen")
-                        {
-                            display.ClearScreen();
-                            WriteToLog($"Sending ClearScreen to display");
-                        }
-                        else
+                        catch (JsonException)
                         {
                             response.StatusCode = (int)HttpStatusCode.BadRequest;
                             WriteToLog($"Bad request {path}");
