@@ -44,6 +44,14 @@ namespace walocal
         }
 
         /// <summary>
+        /// Close the connection to the display
+        /// </summary>
+        public void Close()
+        {
+            client.Close();
+        }
+
+        /// <summary>
         /// Send clear screen command in specified template
         /// </summary>
         public void ClearScreen()

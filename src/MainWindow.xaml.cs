@@ -45,7 +45,9 @@ namespace walocal
             {
                 displayIP = Properties.Settings.Default.displayIP;
                 displayPort = Properties.Settings.Default.displayPort;
+                DisplayIC01 previousDisplay = display;
                 display = new DisplayIC01(displayIP, displayPort);
+                previousDisplay?.Close();
                 infotextDisplayIP.Text = "Display ip: " + displayIP;
                 infotextDisplayPort.Text = "Display port: " + displayPort;
                 WriteToLog($"Initializing display type IC01, ip: {displayIP}, port: {displayPort}");
