@@ -281,8 +281,9 @@ namespace walocal
                 InitializeEquipment();
             });
 
-            timer.Stop();
-            timer.Dispose();
+            // Stop the timer that fired, a failed restart has already started the next one
+            ((System.Timers.Timer)source).Stop();
+            ((System.Timers.Timer)source).Dispose();
         }
 
         #region Menu
